@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -26,6 +27,8 @@ public class BoardManager : MonoBehaviour
     private int dim;
     private int[,] matrix;
     private GameObject uiSwipes;
+    // The walls that stand or are rising, so that a wall still moving is sent the right way.
+    private HashSet<Transform> raisedWalls = new HashSet<Transform>();
 
     GameObject wallImm1;
     GameObject wallImm2;
@@ -463,6 +466,7 @@ public class BoardManager : MonoBehaviour
                         wallToUp1.position = new Vector3(x - 0.5f, 0.4f, z);
                         Vector3 wallVerticalPos = new Vector3(x - 0.5f, -3f, z);
                         iTween.MoveFrom(wallToUp1.gameObject, wallVerticalPos, 3f);
+                        raisedWalls.Add(wallToUp1);
                     }
                     // Skips the z = 0 row, because those horizontal walls were destroyed at
                     // creation.
@@ -471,6 +475,7 @@ public class BoardManager : MonoBehaviour
                         wallToUp2.position = new Vector3(x, 0.4f, z - 0.5f); 
                         Vector3 wallHorizontalPos = new Vector3(x, -3f, z - 0.5f);
                         iTween.MoveFrom(wallToUp2.gameObject, wallHorizontalPos, 3f);
+                        raisedWalls.Add(wallToUp2);
                     }
                 }
             }
@@ -502,10 +507,9 @@ public class BoardManager : MonoBehaviour
 
                     if (previousCube != Color.black && previousCube != actualCube) {
                         Transform wallToUp1 = GameObject.Find("Wall_vertical_" + x + "_" + z).transform;
-                        Vector3 wallPos1 = wallToUp1.position;
-                        // The height check stops walls that are already up from being tweened
-                        // again, and the same applies to walls that are already down.
-                        if (wallPos1.y < 0) {
+                        // Only a wall that is down or sinking is raised, and only one that stands
+                        // or is rising is lowered, even while its last tween still runs.
+                        if (raisedWalls.Add(wallToUp1)) {
                             wallToUp1.position = new Vector3(x - 0.5f, 0.4f, z);
                             Vector3 wallVerticalPos = new Vector3(x - 0.5f, -3f, z);
                             iTween.MoveFrom(wallToUp1.gameObject, wallVerticalPos, 3f);
@@ -513,8 +517,7 @@ public class BoardManager : MonoBehaviour
                     }
                     else if (previousCube != Color.black && previousCube == actualCube) {
                         Transform wallToDown1 = GameObject.Find("Wall_vertical_" + x + "_" + z).transform;
-                        Vector3 wallPos1 = wallToDown1.position;
-                        if (wallPos1.y > 0) {
+                        if (raisedWalls.Remove(wallToDown1)) {
                             wallToDown1.position = new Vector3(x - 0.5f, -3f, z);
                             Vector3 wallVerticalPos = new Vector3(x - 0.5f, 0.4f, z);
                             iTween.MoveFrom(wallToDown1.gameObject, wallVerticalPos, 3f);
@@ -523,8 +526,7 @@ public class BoardManager : MonoBehaviour
                     if (leftCube != Color.black && leftCube != actualCube) {
                         if (z != 0) {
                             Transform wallToUp2 = GameObject.Find("Wall_horizontal_" + x + "_" + z).transform;
-                            Vector3 wallPos2 = wallToUp2.position;
-                            if (wallPos2.y < 0) {
+                            if (raisedWalls.Add(wallToUp2)) {
                                 wallToUp2.position = new Vector3(x, 0.4f, z - 0.5f); 
                                 Vector3 wallHorizontalPos = new Vector3(x, -3f, z - 0.5f);
                                 iTween.MoveFrom(wallToUp2.gameObject, wallHorizontalPos, 3f);
@@ -534,7 +536,7 @@ public class BoardManager : MonoBehaviour
                     else if (leftCube != Color.black && leftCube == actualCube) {
                         if (z != 0) {
                             Transform wallToDown2 = GameObject.Find("Wall_horizontal_" + x + "_" + z).transform;
-                            if (wallToDown2.position.y > 0) {                            
+                            if (raisedWalls.Remove(wallToDown2)) {                            
                                 wallToDown2.position = new Vector3(x, -3f, z - 0.5f);     
                                 Vector3 wallHorizontalPos = new Vector3(x, 0.4f, z - 0.5f);
                                 iTween.MoveFrom(wallToDown2.gameObject, wallHorizontalPos, 3f);

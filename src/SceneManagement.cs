@@ -58,8 +58,8 @@ public class SceneManagement : MonoBehaviour
                 mouse = true;
             } else {
                 pause.SetActive(false);
-                player.GetComponent<FirstPersonController>().enabled = true;
-                mouse = false;
+                player.GetComponent<FirstPersonController>().enabled = !difficulte.activeInHierarchy;
+                mouse = difficulte.activeInHierarchy;
             }
 
         }
@@ -102,8 +102,8 @@ public class SceneManagement : MonoBehaviour
     public void BackPause()
     {
         pause.SetActive(false);
-        player.GetComponent<FirstPersonController>().enabled = true;
-        mouse = false;
+        player.GetComponent<FirstPersonController>().enabled = !difficulte.activeInHierarchy;
+        mouse = difficulte.activeInHierarchy;
     }
 
     public void Controls()

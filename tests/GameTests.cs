@@ -143,8 +143,10 @@ public class GameTests
                 if (Cube(x, z) != null) Cube(x, z).GetComponent<Renderer>().material.color = Color.green;
         var red = Cube(2, 2);
         red.GetComponent<Renderer>().material.color = Color.red;
+        Play("mouse 225 0", "E");
 
-        // The red tile goes round a square, the player following it; walls rise around it and sink behind it.
+        // The red tile goes round a square, the player following it, the first swap while its walls still rise;
+        // walls rise around it and sink behind it.
         Stand(2, 2);
         int swipes = 15;
         foreach (var (key, x, z) in new[] { ("UpArrow", 2, 3), ("RightArrow", 3, 3), ("DownArrow", 3, 2), ("LeftArrow", 2, 2) })
@@ -168,6 +170,11 @@ public class GameTests
         Assert.Same(edge, Cube(0, 2));
         Assert.Null(Cube(Centre, Centre));
         Assert.Equal(swipes.ToString(), Swipes);
+
+        // A swap undone at once, while its walls still move, leaves them as the colours say.
+        Stand(2, 2);
+        Play("UpArrow", "UpArrow", "", "", "");
+        AssertWallsFollowColours();
     }
 
     [Fact]
@@ -209,6 +216,13 @@ public class GameTests
     [Fact]
     public void EscapePausesAndEscapeOrBackPauseResumes()
     {
+        // Before a difficulty is chosen, resuming goes back to its panel with the player frozen and the cursor free.
+        Program.Start();
+        Play("click LoadScene 1", "", "Escape", "Escape", "");
+        Assert.True(Shown("Difficulty") && !PlayerFree && CursorFree);
+        Play("Escape", "click BackPause", "");
+        Assert.True(Shown("Difficulty") && !PlayerFree && CursorFree);
+
         NewGame();
         Play("Escape", "");
         Assert.True(Shown("Pause"));
