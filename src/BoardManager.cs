@@ -68,7 +68,7 @@ public class BoardManager : MonoBehaviour
         Destroy(transform.Find("Cube_"+(dim/2)+"_"+(dim/2)).gameObject);
         
         // dim/2f - 0.5f is the shared corner of the four removed cells. For dim = 8 that is 3.5.
-        GameObject instantiatedStart = Instantiate(start, new Vector3(dim/2f - 0.5f, 0.2f, dim/2f - 0.5f), Quaternion.identity, transform);
+        Instantiate(start, new Vector3(dim/2f - 0.5f, 0.2f, dim/2f - 0.5f), Quaternion.identity, transform);
 
         // These twelve walls border the removed centre block. They are hidden and made
         // non-colliding so the player can walk out of the start area.

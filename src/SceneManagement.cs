@@ -51,7 +51,7 @@ public class SceneManagement : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if(!pause.gameObject.activeInHierarchy)
+            if(!pause.activeInHierarchy)
             {
                 pause.SetActive(true);
                 player.GetComponent<FirstPersonController>().enabled = false;
@@ -66,7 +66,7 @@ public class SceneManagement : MonoBehaviour
 
         // Runs every frame after the Escape handling, so with both panels closed the player is
         // re-enabled and the cursor locked even if something else disabled them.
-        if(!difficulte.activeInHierarchy && !pause.gameObject.activeInHierarchy)
+        if(!difficulte.activeInHierarchy && !pause.activeInHierarchy)
         {
             player.GetComponent<FirstPersonController>().enabled = true;
             mouse = false;
@@ -130,7 +130,7 @@ public class SceneManagement : MonoBehaviour
         size = 6;
         spawnManager.SetActive(true);
         difficulte.SetActive(false);
-        player.transform.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(6);
+        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(6);
     }
 
     public void Normal()
@@ -138,7 +138,7 @@ public class SceneManagement : MonoBehaviour
         size = 10;
         spawnManager.SetActive(true);
         difficulte.SetActive(false);
-        player.transform.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(10);
+        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(10);
     }
 
     public void Difficile()
@@ -146,7 +146,7 @@ public class SceneManagement : MonoBehaviour
         size = 14;
         spawnManager.SetActive(true);
         difficulte.SetActive(false);
-        player.transform.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(14);
+        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(14);
     }
 
     public void Expert()
@@ -154,7 +154,7 @@ public class SceneManagement : MonoBehaviour
         size = 18;
         spawnManager.SetActive(true);
         difficulte.SetActive(false);
-        player.transform.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(18);
+        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(18);
     }
 
     public void DieuVivant()
@@ -162,6 +162,6 @@ public class SceneManagement : MonoBehaviour
         size = 26;
         spawnManager.SetActive(true);
         difficulte.SetActive(false);
-        player.transform.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(26);
+        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(26);
     }
 }

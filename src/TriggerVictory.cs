@@ -7,7 +7,7 @@ public class TriggerVictory : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        board = GameObject.Find("SpawnBoardManager").gameObject.GetComponent<BoardManager>();
+        board = GameObject.Find("SpawnBoardManager").GetComponent<BoardManager>();
     }
 
     void OnTriggerEnter(Collider other)

@@ -101,7 +101,6 @@ namespace UnityEngine
         internal bool active = true, removed;
         public string tag = "Untagged";
         public Transform transform { get; }
-        public GameObject gameObject => this;
         internal override bool Alive => !removed;
 
         public GameObject(string name)
