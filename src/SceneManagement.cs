@@ -122,15 +122,14 @@ public class SceneManagement : MonoBehaviour
         return size;
     }
     /// <summary>
-    /// Each difficulty sets the same size on this manager and on PickUp; keep the two numbers equal
-    /// when changing one.
+    /// Each difficulty sets the board's size on this manager and hands it on to PickUp.
     /// </summary>
     public void Facile()
     {
         size = 6;
         spawnManager.SetActive(true);
         difficulte.SetActive(false);
-        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(6);
+        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(size);
     }
 
     public void Normal()
@@ -138,7 +137,7 @@ public class SceneManagement : MonoBehaviour
         size = 10;
         spawnManager.SetActive(true);
         difficulte.SetActive(false);
-        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(10);
+        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(size);
     }
 
     public void Difficile()
@@ -146,7 +145,7 @@ public class SceneManagement : MonoBehaviour
         size = 14;
         spawnManager.SetActive(true);
         difficulte.SetActive(false);
-        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(14);
+        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(size);
     }
 
     public void Expert()
@@ -154,7 +153,7 @@ public class SceneManagement : MonoBehaviour
         size = 18;
         spawnManager.SetActive(true);
         difficulte.SetActive(false);
-        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(18);
+        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(size);
     }
 
     public void DieuVivant()
@@ -162,6 +161,6 @@ public class SceneManagement : MonoBehaviour
         size = 26;
         spawnManager.SetActive(true);
         difficulte.SetActive(false);
-        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(26);
+        player.Find("FirstPersonCharacter").GetComponent<PickUp>().SetDim(size);
     }
 }
