@@ -170,12 +170,11 @@ public class BoardManager : MonoBehaviour
                 SwipeDroite();
             }
             if(Input.GetKeyDown(KeyCode.UpArrow)){
-                // Up and Down call the swaps named the other way round. Up swaps toward z + 1 and
-                // Down swaps toward z - 1.
-                SwipeBas();
+                // Up swaps toward z + 1 and Down swaps toward z - 1.
+                SwipeHaut();
             }
             if(Input.GetKeyDown(KeyCode.DownArrow)){
-                SwipeHaut();
+                SwipeBas();
             }
         }
         else {
@@ -290,7 +289,7 @@ public class BoardManager : MonoBehaviour
         }
     }
 
-    void SwipeHaut(){
+    void SwipeBas(){
         int x = (int) (player.transform.position.x + 0.5f);
         int z = (int) (player.transform.position.z + 0.5f);
 
@@ -326,7 +325,7 @@ public class BoardManager : MonoBehaviour
         }
     }
 
-    void SwipeBas(){
+    void SwipeHaut(){
         int x = (int) (player.transform.position.x + 0.5f);
         int z = (int) (player.transform.position.z + 0.5f);
 
